@@ -1,0 +1,23 @@
+using BRADETO.Titan;
+using BRADETO.Titan.Interop;
+using System;
+using Telerik.Web.UI;
+
+public partial class WebUINotActivated : BRADETOPage
+{
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        try
+        {
+            BRADETOServer oBRADETOServer = BRADETOServer;
+        }
+        catch (Exception ex)
+        {
+            LogException(ex);
+        }
+    }
+    protected override bool RequiresLogon()
+    {
+        return false;
+    }
+}
