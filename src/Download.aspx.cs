@@ -1,11 +1,11 @@
 using System;
-using SRT.Titan.Interop;
+using BRADETO.Titan.Interop;
 
 using System.Web;
 using System.Web.UI;
 using System.Web.Profile;
 
-public class Download : SRTPage, System.Web.SessionState.IRequiresSessionState
+public class Download : BRADETOPage, System.Web.SessionState.IRequiresSessionState
 {
     protected new DefaultProfile Profile
     {
@@ -31,14 +31,14 @@ public class Download : SRTPage, System.Web.SessionState.IRequiresSessionState
         {
             if (!string.IsNullOrEmpty(path))
             {
-                SRT.Titan.Interop.FileSystem fileSystem = SRTServer.CreateFileSystem();
+                BRADETO.Titan.Interop.FileSystem fileSystem = BRADETOServer.CreateFileSystem();
 
 
                 ServerAPIResult apiResult = null;
 
                 if (GetSessionIsQuickLink())
                 {
-                    apiResult = fileSystem.OpenFileStream(SRTSession, path, 0, 0);
+                    apiResult = fileSystem.OpenFileStream(BRADETOSession, path, 0, 0);
                 }
                 else
                 {
@@ -46,11 +46,11 @@ public class Download : SRTPage, System.Web.SessionState.IRequiresSessionState
                     if (file != null)
                         if ((file.Behavior & (int)FileBehavior.CONTAINER) == (int)FileBehavior.CONTAINER)
                         {
-                            apiResult = fileSystem.OpenFolderStream(SRTSession, path); ;
+                            apiResult = fileSystem.OpenFolderStream(BRADETOSession, path); ;
                         }
                         else
                         {
-                            apiResult = fileSystem.OpenFileStream(SRTSession, path, 0, 0);
+                            apiResult = fileSystem.OpenFileStream(BRADETOSession, path, 0, 0);
                         }
                 }
 
@@ -67,7 +67,7 @@ public class Download : SRTPage, System.Web.SessionState.IRequiresSessionState
 
                 if ((apiResult.ErrorCode == 0) && (apiResult.Result != null))
                 {
-                    SRTStream stream = apiResult.Result as SRTStream;
+                    BRADETOStream stream = apiResult.Result as BRADETOStream;
                     if (stream != null)
                     {
                         string fileName = stream.Name;
@@ -105,7 +105,7 @@ public class Download : SRTPage, System.Web.SessionState.IRequiresSessionState
                         }
                         catch
                         {
-                            SRTServer.LogException("Response.Flush exception #1 in StreamContent");
+                            BRADETOServer.LogException("Response.Flush exception #1 in StreamContent");
                         }
 
                         byte[] buffer = new byte[16384];
@@ -132,7 +132,7 @@ public class Download : SRTPage, System.Web.SessionState.IRequiresSessionState
                                         }
                                         catch
                                         {
-                                            SRTServer.LogException("Response.Flush exception #2 in StreamContent, Likely download aborted");
+                                            BRADETOServer.LogException("Response.Flush exception #2 in StreamContent, Likely download aborted");
                                             break;
                                         }
                                     }

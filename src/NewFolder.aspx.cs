@@ -1,6 +1,6 @@
 using System;
 using System.Web.UI;
-using SRT.Titan.Interop;
+using BRADETO.Titan.Interop;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
@@ -8,7 +8,7 @@ using System.IO;
 using System.Web;
 using System.Web.Profile;
 
-public class NewFolderDialog : SRTPage, System.Web.SessionState.IRequiresSessionState
+public class NewFolderDialog : BRADETOPage, System.Web.SessionState.IRequiresSessionState
 {
     protected Localize InvalidName;
     protected Label InjectScript;
@@ -84,16 +84,16 @@ public class NewFolderDialog : SRTPage, System.Web.SessionState.IRequiresSession
                 }
                 newFolder += folderName;
 
-                SRT.Titan.Interop.FileSystem fileSystem = SRTServer.CreateFileSystem();
+                BRADETO.Titan.Interop.FileSystem fileSystem = BRADETOServer.CreateFileSystem();
 
-                ServerAPIResult apiResult = fileSystem.CreateFolder(SRTSession, newFolder);
+                ServerAPIResult apiResult = fileSystem.CreateFolder(BRADETOSession, newFolder);
                 if (apiResult.ErrorCode == 0)
                 {
                     CloseDialog(true);
                 }
                 else
                 {
-                    ErrorMessage.Text = SRTServer.GetErrorMessage(apiResult.ErrorCode);
+                    ErrorMessage.Text = BRADETOServer.GetErrorMessage(apiResult.ErrorCode);
                 }
             }
             else

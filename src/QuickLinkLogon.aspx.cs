@@ -1,13 +1,13 @@
 using System;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using SRT.Titan.Interop;
+using BRADETO.Titan.Interop;
 using System.Web.Profile;
 using System.Web;
 using System.Web.UI;
 
 
-public class QuickLinkLogon : SRTPage, System.Web.SessionState.IRequiresSessionState
+public class QuickLinkLogon : BRADETOPage, System.Web.SessionState.IRequiresSessionState
 {
     protected Label Label1;
     protected TextBox PassWord;
@@ -49,7 +49,7 @@ public class QuickLinkLogon : SRTPage, System.Web.SessionState.IRequiresSessionS
     {
         try
         {
-            IServer aClient = SRTServer;
+            IServer aClient = BRADETOServer;
 
             int res = base.QuickLinkLogon(PassWord.Text, false);
             if (res == 0)

@@ -2,13 +2,13 @@ using System;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
-using SRT.Titan.Interop;
+using BRADETO.Titan.Interop;
 using System.Web.UI;
 using System.Web;
 using System.Web.Profile;
 
 
-public class RenameDialog : SRTPage, System.Web.SessionState.IRequiresSessionState
+public class RenameDialog : BRADETOPage, System.Web.SessionState.IRequiresSessionState
 {
     protected Label InjectScript;
     protected Label FromLabel;
@@ -68,10 +68,10 @@ public class RenameDialog : SRTPage, System.Web.SessionState.IRequiresSessionSta
                     int i = fromPath.LastIndexOf('/');
                     toPath = fromPath.Substring(0, i + 1) + toPath;
 
-                    SRT.Titan.Interop.FileSystem fileSystem = this.SRTServer.CreateFileSystem();
+                    BRADETO.Titan.Interop.FileSystem fileSystem = this.BRADETOServer.CreateFileSystem();
 
 
-                    ServerAPIResult apiResult = fileSystem.RenameFile(this.SRTSession, fromPath, toPath);
+                    ServerAPIResult apiResult = fileSystem.RenameFile(this.BRADETOSession, fromPath, toPath);
 
 
                     if (apiResult.ErrorCode == 0)
@@ -80,7 +80,7 @@ public class RenameDialog : SRTPage, System.Web.SessionState.IRequiresSessionSta
                     }
                     else
                     {
-                        ErrorMessage.Text = this.SRTServer.GetErrorMessage(apiResult.ErrorCode);
+                        ErrorMessage.Text = this.BRADETOServer.GetErrorMessage(apiResult.ErrorCode);
                     }
                 }
             }

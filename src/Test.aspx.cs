@@ -1,13 +1,13 @@
 using System;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using SRT.Titan.Interop;
+using BRADETO.Titan.Interop;
 using System.Web.UI;
 using System.Web;
 using System.Web.Profile;
 
 
-public class Test : SRTPage, System.Web.SessionState.IRequiresSessionState
+public class Test : BRADETOPage, System.Web.SessionState.IRequiresSessionState
 {
     protected Localize Success;
     protected HtmlForm form1;

@@ -1,13 +1,13 @@
 using System;
 using System.Web.UI;
 
-using SRT.Titan.Interop;
+using BRADETO.Titan.Interop;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Web;
 using System.Web.Profile;
 
-public class UploadClient : SRTPage, System.Web.SessionState.IRequiresSessionState
+public class UploadClient : BRADETOPage, System.Web.SessionState.IRequiresSessionState
 {
     protected Label InjectScript;
     protected HtmlGenericControl uploadId1;
@@ -93,7 +93,7 @@ public class UploadClient : SRTPage, System.Web.SessionState.IRequiresSessionSta
                 return null;
             }
 
-            string param = "path=" + directory + "&session=" + SRTSession;
+            string param = "path=" + directory + "&session=" + BRADETOSession;
 
             uploadUrl = Request.Url.AbsoluteUri;
             uploadUrl = uploadUrl.Replace(Request.Url.PathAndQuery, "/");

@@ -3,10 +3,10 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Web.Profile;
-using SRT.Titan.Interop;
+using BRADETO.Titan.Interop;
 using Telerik.Web.UI;
 using System.Data;
-public class PropertiesDialog : SRTPage, System.Web.SessionState.IRequiresSessionState
+public class PropertiesDialog : BRADETOPage, System.Web.SessionState.IRequiresSessionState
 {
     protected Localize NameField;
     protected Localize AttributeField;
@@ -101,7 +101,7 @@ public class PropertiesDialog : SRTPage, System.Web.SessionState.IRequiresSessio
         try
         {
 
-            SRT.Titan.Interop.FileSystem fileSystem = SRTServer.CreateFileSystem();
+            BRADETO.Titan.Interop.FileSystem fileSystem = BRADETOServer.CreateFileSystem();
 
 
             if (fileSystem != null)
@@ -113,7 +113,7 @@ public class PropertiesDialog : SRTPage, System.Web.SessionState.IRequiresSessio
                     fullPath = "";
                 }
 
-                ServerAPIResult apiResult = fileSystem.GetProperties(SRTSession, fullPath, "");
+                ServerAPIResult apiResult = fileSystem.GetProperties(BRADETOSession, fullPath, "");
 
                 if (apiResult.ErrorCode == 0)
                 {
@@ -156,7 +156,7 @@ public class PropertiesDialog : SRTPage, System.Web.SessionState.IRequiresSessio
                 }
                 else
                 {
-                    ErrorMessage.Text = SRTServer.GetErrorMessage(apiResult.ErrorCode);
+                    ErrorMessage.Text = BRADETOServer.GetErrorMessage(apiResult.ErrorCode);
                 }
             }
         }

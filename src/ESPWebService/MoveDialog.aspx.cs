@@ -53,7 +53,7 @@ public partial class MoveDialog : BRADETOPage
             if (!string.IsNullOrEmpty(MoveItem))
             {
                 ServerAPIResult tmpResult = null;
-				var fileList = RemoteContentProvider.SelectDirectoryContent(this, ListFilter.All, dirPath, out tmpResult);
+				var fileList = RemoteContentProvider.SelectDirectoryContent(this, ListFilter.Folders, dirPath, out tmpResult);
 
                 if (tmpResult.ErrorCode == 0)
                 {
@@ -116,7 +116,7 @@ public partial class MoveDialog : BRADETOPage
                             if (tmpResult.ErrorCode == 5012)
                             {
                                 CleanupSession();
-                                Response.Redirect("~/logon.aspx", false);
+                                Response.Redirect("~/Logon.aspx", false);
                                 return;
                             }
                         }

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Src="Download.aspx.cs" Inherits="Download" %>

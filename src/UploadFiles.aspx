@@ -1,0 +1,1 @@
+<%@ Page Language="C#" CodeFile="ESPWebService/Upload.aspx.cs" Inherits="UploadFiles" %>
