@@ -1,5 +1,6 @@
 # Builds the stand-ins (stubs/) into src/bin/ and serves src/ with nginx in front of
 # fastcgi-mono-server4 on 127.0.0.1; see README.md.
+SHELL = /bin/bash
 PORT ?= 8080
 FCGI ?= 9080
 DATA ?= $(CURDIR)/data
@@ -22,6 +23,7 @@ run: all
 	sed -e 's|@RUN@|$(RUN)|g; s|@SRC@|$(CURDIR)/src|g; s|@PORT@|$(PORT)|g; s|@FCGI@|$(FCGI)|g' nginx.conf > $(RUN)/nginx.conf
 	BRADETO_DATA=$(DATA) setsid fastcgi-mono-server4 /applications=/:$(CURDIR)/src /socket=tcp:127.0.0.1:$(FCGI) > $(RUN)/mono.log 2>&1 & echo $$! > $(RUN)/mono.pid
 	nginx -c $(RUN)/nginx.conf -p $(RUN)
+	for i in {1..30}; do (exec 3<>/dev/tcp/127.0.0.1/$(FCGI)) 2>/dev/null && break; sleep 1; done
 	@echo "The site is at http://127.0.0.1:$(PORT)/ ; make stop ends it."
 
 stop:
