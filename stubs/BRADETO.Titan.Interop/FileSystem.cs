@@ -53,7 +53,7 @@ namespace BRADETO.Titan.Interop
                         Directory.CreateDirectory(Path.GetDirectoryName(fullPath));
                     return Stream(Path.GetFileName(fullPath), new FileStream(fullPath, mode == 1 ? FileMode.Create : FileMode.Open, FileAccess.Write), home, quota);
                 }
-                catch (IOException)
+                catch (Exception)
                 {
                     return Error(ServerAPIError.SERAPI_CANT_CREATE);
                 }
