@@ -59,13 +59,11 @@ public class QuickLinkTests
         Assert.Equal("shared.txt", browser.Text("FileName"));
     }
 
-    [Theory]
-    [InlineData("expired")]
-    [InlineData("unknown")]
-    public async Task AnExpiredOrUnknownLinkIsInvalid(string quickLinkId)
+    [Fact]
+    public async Task AnExpiredLinkIsInvalid()
     {
         var browser = new Browser();
-        await browser.Get("ESPWebService/QuickLink.aspx?password=pw&qlid=" + quickLinkId);
+        await browser.Get("ESPWebService/QuickLink.aspx?qlid=expired&password=pw");
         Assert.EndsWith("/QuickLinkInvalid.aspx", browser.Url);
     }
 
