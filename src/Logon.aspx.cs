@@ -34,7 +34,7 @@ public class Logon : BRADETOPage, System.Web.SessionState.IRequiresSessionState
                 Session["UsersHomeDir"] = "/";
                 Session["QuickLink"] = null;
                 string redirectUrl = "~/Default.aspx";
-                if (!string.IsNullOrEmpty(Request["ReturnUrl"]))
+                if (!string.IsNullOrEmpty(Request["ReturnUrl"]) && IsLocalUrl(Request["ReturnUrl"]))
                 {
                     redirectUrl = Request["ReturnUrl"];
                 }

@@ -55,7 +55,7 @@ public class QuickLinkLogon : BRADETOPage, System.Web.SessionState.IRequiresSess
             if (res == 0)
             {
                 string redirectUrl = "~/QuickSend.aspx";
-                if (!string.IsNullOrEmpty(Request["ReturnUrl"]))
+                if (!string.IsNullOrEmpty(Request["ReturnUrl"]) && IsLocalUrl(Request["ReturnUrl"]))
                 {
                     redirectUrl = Request["ReturnUrl"];
                 }

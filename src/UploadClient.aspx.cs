@@ -93,7 +93,7 @@ public class UploadClient : BRADETOPage, System.Web.SessionState.IRequiresSessio
                 return null;
             }
 
-            string param = "path=" + directory + "&session=" + BRADETOSession;
+            string param = "path=" + HttpUtility.UrlEncode(directory).Replace("%2f", "/") + "&session=" + BRADETOSession;
 
             uploadUrl = Request.Url.AbsoluteUri;
             uploadUrl = uploadUrl.Replace(Request.Url.PathAndQuery, "/");

@@ -57,6 +57,9 @@ public class QuickLinkTests
         await browser.Post("PassWord", "pw", "btnLogin", "Log on");
         Assert.EndsWith("/ESPWebService/QuickLink.aspx?qlid=ql1", browser.Url);
         Assert.Equal("shared.txt", browser.Text("FileName"));
+        await browser.Get("QuickLinkLogon.aspx?ReturnUrl=http%3a%2f%2f127.0.0.1%3a1%2f");
+        await browser.Post("PassWord", "pw", "btnLogin", "Log on");
+        Assert.StartsWith(Site.Url, browser.Url);
     }
 
     [Fact]

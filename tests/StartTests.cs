@@ -13,6 +13,9 @@ public class StartTests
         Assert.Equal("Invalid user name or password", browser.Text("LogonErrorMessage"));
         await browser.Post("UserName", "alice", "PassWord", "secret", "btnLogin", "Log on");
         Assert.EndsWith("/Content.aspx", browser.Url);
+        await browser.Get("Logon.aspx?ReturnUrl=http%3a%2f%2f127.0.0.1%3a1%2f");
+        await browser.Post("UserName", "alice", "PassWord", "secret", "btnLogin", "Log on");
+        Assert.EndsWith("/Content.aspx", browser.Url);
     }
 
     [Fact]

@@ -8,10 +8,10 @@ using Xunit;
 
 public class UploadTests
 {
-    static async Task<string> UploadUrl(Browser browser, string user = "alice")
+    static async Task<string> UploadUrl(Browser browser, string user = "alice", string parent = "/docs")
     {
         await browser.Logon(user);
-        await browser.Get("UploadClient.aspx?parent=/docs");
+        await browser.Get("UploadClient.aspx?parent=" + WebUtility.UrlEncode(parent));
         return WebUtility.HtmlDecode(Regex.Match(browser.Html, "name=\"uploadId1\" value=\"([^\"]*)\"").Groups[1].Value);
     }
 
@@ -42,6 +42,8 @@ public class UploadTests
         var browser = new Browser();
         await Upload(browser, await UploadUrl(browser), "sent.txt", "sent");
         Assert.Equal("sent", File.ReadAllText(Site.Home("docs/sent.txt")));
+        await Upload(browser, await UploadUrl(browser, "alice", "/R&D #1"), "sent.txt", "sent");
+        Assert.Equal("sent", File.ReadAllText(Site.Home("R&D #1/sent.txt")));
     }
 
     [Fact]
@@ -79,8 +81,11 @@ public class UploadTests
         string url = await UploadUrl(browser);
         await Upload(browser, Regex.Replace(url, "&session=.*", ""), "nosession.txt", "x");
         await Upload(browser, url.Replace("path=/docs", "path=docs"), "relative.txt", "x");
+        await Upload(browser, url, "badindex.txt", "x", "partitionIndex", "x");
         Assert.False(File.Exists(Site.Home("docs/nosession.txt")));
         Assert.False(File.Exists(Site.Home("docs/relative.txt")));
+        Assert.False(File.Exists(Site.Home("docs/badindex.txt")));
+        Assert.Contains("Error 1001: ", File.ReadAllText(Path.Combine(Site.Data, "server.log")));
     }
 
     [Fact]
@@ -92,6 +97,7 @@ public class UploadTests
         Assert.Contains("id=\"UploadDir\" name=\"UploadDir\" value=\"/docs\"", browser.Html);
         Assert.Contains("id=\"BRADETOSessionId\" name=\"BRADETOSessionId\" value=\"" + session + "\"", browser.Html);
         Assert.Contains("'../UploadFiles.aspx?path=' + encodeURIComponent(document.getElementById('UploadDir').value)", browser.Html);
+        Assert.Contains("data.append('file' + i, files[i], encodeURIComponent(files[i].name));", browser.Html);
         await Upload(browser, Site.Url + "UploadFiles.aspx?path=%2Fdocs&session=" + session, "dialog.txt", "dialog");
         Assert.Equal("dialog", File.ReadAllText(Site.Home("docs/dialog.txt")));
         await browser.Get("ESPWebService/UploadDialog.aspx?parent=/docs&session=" + session);

@@ -71,6 +71,13 @@ public class BRADETOPage : System.Web.UI.Page, System.Web.SessionState.IRequires
     }
 
     //*****************************************************************
+    // A path on this site: "/..." but not "//host" or "/\host"
+    protected static bool IsLocalUrl(string url)
+    {
+        return url.StartsWith("/") && !url.StartsWith("//") && !url.StartsWith("/\\");
+    }
+
+    //*****************************************************************
     protected void CleanupSession()
     {
         Session.Clear();

@@ -120,8 +120,9 @@ public class SaveFileThread
 				}
 			}
 		}
-		catch
+		catch (Exception ex)
 		{
+			TheServer.SetLastError((int)ServerAPIError.SERAPI_FAILED, ex.Message);
 		}
     }
 }

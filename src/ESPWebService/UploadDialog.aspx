@@ -7,7 +7,7 @@
         function send() {
             var data = new FormData(), files = document.getElementById('files').files;
             for (var i = 0; i < files.length; i++)
-                data.append('file' + i, files[i]);
+                data.append('file' + i, files[i], encodeURIComponent(files[i].name));
             var request = new XMLHttpRequest();
             request.open('POST', '../UploadFiles.aspx?path=' + encodeURIComponent(document.getElementById('UploadDir').value)
                 + '&session=' + encodeURIComponent(document.getElementById('BRADETOSessionId').value));
