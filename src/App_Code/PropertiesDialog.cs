@@ -117,9 +117,9 @@ public class PropertiesDialog : BRADETOPage, System.Web.SessionState.IRequiresSe
 
                 if (apiResult.ErrorCode == 0)
                 {
-                    DataRecord ayRecord = apiResult.Result as DataRecord;
+                    DataRecord record = apiResult.Result as DataRecord;
 
-                    if (ayRecord != null)
+                    if (record != null)
                     {
 
                         DataTable table = new DataTable();
@@ -129,7 +129,7 @@ public class PropertiesDialog : BRADETOPage, System.Web.SessionState.IRequiresSe
                         table.Columns.Add("Value");
 
                         // Create a new FileElement and populate the attributes
-                        FileElement thisFile = new FileElement(ayRecord);
+                        FileElement thisFile = new FileElement(record);
 
 
                         // Now format the field names and type
