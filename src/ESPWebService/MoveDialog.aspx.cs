@@ -113,7 +113,7 @@ public partial class MoveDialog : BRADETOPage
                         else
                         {
                             ErrorMessage.Text = BRADETOServer.GetErrorMessage(tmpResult.ErrorCode);
-                            if (tmpResult.ErrorCode == 5012)
+                            if (tmpResult.ErrorCode == (int)ServerAPIError.SERAPI_INVALID_SESSION)
                             {
                                 CleanupSession();
                                 Response.Redirect("~/Logon.aspx", false);
