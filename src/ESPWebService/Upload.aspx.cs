@@ -34,20 +34,20 @@ public class SaveFileThread
 			int PartitionCount = 0;
 			for( int i = 0; i < coll.AllKeys.Length; i++)
 			{
-				if( string.Compare(coll.AllKeys[i], Convert.ToString("partitionIndex"), true) == 0)
+				if( string.Compare(coll.AllKeys[i], "partitionIndex", true) == 0)
 				{
-					string[] ix = coll.GetValues(coll.AllKeys[i]);
-					PartitionIndex = Convert.ToInt32(ix[0]);
+					string[] values = coll.GetValues(coll.AllKeys[i]);
+					PartitionIndex = Convert.ToInt32(values[0]);
 				}
-				if( string.Compare(coll.AllKeys[i], Convert.ToString("partitionCount"), true) == 0)
+				if( string.Compare(coll.AllKeys[i], "partitionCount", true) == 0)
 				{
-					string[] ix = coll.GetValues(coll.AllKeys[i]);
-					PartitionCount = Convert.ToInt32(ix[0]);
+					string[] values = coll.GetValues(coll.AllKeys[i]);
+					PartitionCount = Convert.ToInt32(values[0]);
 				}
-				if( string.Compare(coll.AllKeys[i], Convert.ToString("relativePath"), true) == 0)
+				if( string.Compare(coll.AllKeys[i], "relativePath", true) == 0)
 				{
-					string[] ix = coll.GetValues(coll.AllKeys[i]);
-					fileName = ix[0];
+					string[] values = coll.GetValues(coll.AllKeys[i]);
+					fileName = values[0];
 					fileName = fileName.Replace('\\', '/');
 					target = path;
 					//check for absolute pathname
@@ -141,7 +141,7 @@ public partial class UploadFiles : BRADETOPage
         {
             string session = Request.QueryString["session"];
             string path = Request.QueryString["path"];
-            if (!(path == null))
+            if (path != null)
             {
                 path = path.Trim();
                 if (!path.StartsWith("/"))
