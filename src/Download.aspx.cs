@@ -46,7 +46,7 @@ public class Download : BRADETOPage, System.Web.SessionState.IRequiresSessionSta
                     if (file != null)
                         if ((file.Behavior & (int)FileBehavior.CONTAINER) == (int)FileBehavior.CONTAINER)
                         {
-                            apiResult = fileSystem.OpenFolderStream(BRADETOSession, path); ;
+                            apiResult = fileSystem.OpenFolderStream(BRADETOSession, path);
                         }
                         else
                         {

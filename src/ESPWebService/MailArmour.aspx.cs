@@ -96,10 +96,10 @@ public partial class MailArmour : BRADETOPage
             string subject = vals[0], format = vals[1];
             int ix = subject.IndexOf(':');
             if (ix >= 0 && subject.Length > 1)
-                subject = subject.Substring(ix += 1);
+                subject = subject.Substring(ix + 1);
             ix = format.IndexOf(':');
             if (ix >= 0 && format.Length > 1)
-                format = format.Substring(ix += 1);
+                format = format.Substring(ix + 1);
             EmailSubject.Text = subject;
             if (format != "rtf")
                 RTFSection.Visible = false;

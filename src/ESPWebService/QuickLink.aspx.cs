@@ -63,7 +63,7 @@ public partial class QuickLink : BRADETOPage
         try
         {
             Session["DownloadMimeType"] = "application/octet-stream";
-            Session["DownloadItem"] = (string)Session["QuickLink"];
+            Session["DownloadItem"] = Session["QuickLink"];
             ScriptManager.RegisterStartupScript(this, this.GetType(), "download", "reloadDownloadFrame();", true);
         }
         catch (Exception ex)
