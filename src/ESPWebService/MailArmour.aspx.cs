@@ -19,8 +19,7 @@ public partial class MailArmour : BRADETOPage
         try
         {
             FileSystem fs = BRADETOServer.CreateFileSystem();
-            ServerAPIResult objResult = null;
-            objResult = fs.OpenFileStream(BRADETOSession, "emailoptions", 0, 0);
+            ServerAPIResult objResult = fs.OpenFileStream(BRADETOSession, "emailoptions", 0, 0);
             if (objResult.ErrorCode == 0 && objResult.Result != null)
             {
                 BRADETOStream att = objResult.Result as BRADETOStream;
